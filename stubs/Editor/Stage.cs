@@ -119,7 +119,7 @@ namespace Common.Serialize
             {
                 var defaultValue = member.GetCustomAttribute<UIDefaultValueAttribute>();
                 var token = data[member.Name] ?? (useDefaults && defaultValue != null ? JToken.FromObject(defaultValue.Value) : null);
-                if (token != null) SetMember(target, member.Name, token);
+                if (token != null) SetValue(target, member, token);
             }
             foreach (var member in members.Where(IsNested))
             {
@@ -139,8 +139,12 @@ namespace Common.Serialize
         // 设置成员的值（枚举可用名字或数字）
         public static void SetMember(object target, string name, JToken value)
         {
-            var member = target.GetType().GetMember(name).FirstOrDefault(m => m is FieldInfo || m is PropertyInfo)
-                ?? throw new ArgumentException("no member " + name);
+            SetValue(target, target.GetType().GetMember(name).FirstOrDefault(m => m is FieldInfo || m is PropertyInfo)
+                ?? throw new ArgumentException("no member " + name), value);
+        }
+
+        private static void SetValue(object target, MemberInfo member, JToken value)
+        {
             var converted = value.ToObject(MemberType(member));
             if (member is FieldInfo field) field.SetValue(target, converted);
             else ((PropertyInfo)member).SetValue(target, converted);
