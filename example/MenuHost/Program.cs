@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Autofac;
 using Common;
@@ -74,7 +75,7 @@ namespace MenuHost
                     DependencyInjection.Container.Resolve<IRuntime>().Mode = Enum.Parse<RuntimeMode>(argument);
                     break;
                 case "click":
-                    Stage.Click(argument == "" ? null : Find(argument));
+                    Stage.Click(argument.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(Find).ToArray());
                     break;
                 case "call":
                     var method = Selected().GetType().GetMethod(argument, Type.EmptyTypes) ?? throw new ArgumentException("no method " + argument);

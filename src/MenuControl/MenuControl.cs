@@ -278,17 +278,17 @@ namespace MenuControl
 
         private void HasMenuChild(IList<RaycastResult> list)
         {
-            // HideMenuChild runs once for every hit outside any MenuControl, so one outside
-            // element is enough to close the submenus even if the menu was also hit.
+            // Submenus close only when no hit lies in a MenuControl; UI behind the menu is hit too.
             for (int i = 0; i < list.Count; i++)
             {
                 var res = list[i];
                 var menuControl = res.gameObject.GetComponentInParent<MenuControl>();
-                if (menuControl == null)
+                if (menuControl != null)
                 {
-                    HideMenuChild();
+                    return;
                 }
             }
+            HideMenuChild();
         }
 
         private bool IsPointerOverUIObject(Canvas canvas, Vector2 screenPosition)

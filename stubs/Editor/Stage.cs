@@ -88,10 +88,10 @@ namespace Common.UGUI
             Draw();
         }
 
-        // 下一帧的点击，target 为指针下的物体（null 为空白处）
-        public static void Click(GameObject target)
+        // 下一帧的点击，targets 为指针下的物体，最上层在前（空为空白处）
+        public static void Click(params GameObject[] targets)
         {
-            EventSystem.current.pointerGameObject = target;
+            EventSystem.current.pointerGameObjects = targets;
             Input.Click();
         }
     }

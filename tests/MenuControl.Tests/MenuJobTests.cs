@@ -56,9 +56,9 @@ namespace MenuControl.Tests
             Frame.Tick();
         }
 
-        private static void Click(string path)
+        private static void Click(params string[] paths)
         {
-            Stage.Click(path == null ? null : Find(path));
+            Stage.Click(paths.Select(Find).ToArray());
             Frame.Tick();
         }
 
@@ -185,7 +185,7 @@ namespace MenuControl.Tests
             var menu = CreateMenu();
             Stage.Create("ImageControl");
             Press("Menu/Item1", "增加子菜单");
-            Click(null);
+            Click();
             Assert.True(IsOpen("Menu/Item1"));
             SetMode(RuntimeMode.Action);
             Assert.False(IsOpen("Menu/Item1"));
@@ -193,10 +193,13 @@ namespace MenuControl.Tests
             menu.MenuChildList[0].OnChildMenuButtonClick();
             Click("Menu");
             Assert.True(IsOpen("Menu/Item1"));
+            // 菜单压在背景图上：两者都被命中
+            Click("Menu", "Image");
+            Assert.True(IsOpen("Menu/Item1"));
             Click("Image");
             Assert.False(IsOpen("Menu/Item1"));
             menu.MenuChildList[0].OnChildMenuButtonClick();
-            Click(null);
+            Click();
             Assert.False(IsOpen("Menu/Item1"));
         }
 
