@@ -36,7 +36,7 @@ namespace MenuControl
         public UnityImage.UnityImage BackGroundImage;
 
         [JsonIgnore]
-        private List<RaycastResult> _resultsLis = new List<RaycastResult>();
+        private List<RaycastResult> _raycastResults = new List<RaycastResult>();
 
         public LayoutType LayoutType
         {
@@ -59,7 +59,7 @@ namespace MenuControl
             CheckChild();
             // Unsubscribed in OnDestroy; removing that would leave a dead handler on the shared
             // runtime service.
-            DependencyInjection.Container.Resolve<IRuntime>().RuntimeContextChangedEvent += OnRuntimeModeChage;
+            DependencyInjection.Container.Resolve<IRuntime>().RuntimeContextChangedEvent += OnRuntimeModeChange;
         }
 
         private void CheckChild()
@@ -72,12 +72,12 @@ namespace MenuControl
         protected override void OnDestroy()
         {
             base.OnDestroy();
-            DependencyInjection.Container.Resolve<IRuntime>().RuntimeContextChangedEvent -= OnRuntimeModeChage;
+            DependencyInjection.Container.Resolve<IRuntime>().RuntimeContextChangedEvent -= OnRuntimeModeChange;
         }
 
-        private void OnRuntimeModeChage(RuntimeMode Mode)
+        private void OnRuntimeModeChange(RuntimeMode mode)
         {
-            switch (Mode)
+            switch (mode)
             {
                 case RuntimeMode.ActionEdit:
                     _playMode = false;
@@ -98,8 +98,7 @@ namespace MenuControl
         {
             // No skin is applied here; loading uses this so saved skin data is not overwritten.
             var go = _currentMenu.AddChildMenuForControl();
-            var factory = new MenuControlMountFactory();
-            factory.MountMenuChild(go);
+            new MenuControlMountFactory().MountMenuChild(go);
             MenuChildList.Add(go.GetComponent<MenuChildControl>());
             return go;
         }
@@ -110,10 +109,9 @@ namespace MenuControl
         public void AddChildMenu()
         {
             var go = AddChildMenuWithoutSkin();
-            var skin = new MenuChildSkinSuite();
             // The default child skin is applied right after mounting, so edit-time additions look
             // like the other entries.
-            skin.UpdateData(go, true);
+            new MenuChildSkinSuite().UpdateData(go, true);
         }
 
         public void RemoveChildMenu()
@@ -151,26 +149,26 @@ namespace MenuControl
         /// 不要生成任何contol数据
         /// 通过子菜单控制hide或者show
         /// </summary>
-        private void CheckChildControl(Transform mytr)
+        private void CheckChildControl(Transform parent)
         {
-            foreach (Transform childTr in mytr)
+            foreach (Transform childTr in parent)
             {
                 // Includes nested descendants, so entries deep in the tree are visited more than
                 // once through the recursion as well.
-                var child = childTr.GetComponentsInChildren<MenuChildControl>();
-                if (child != null)
+                var children = childTr.GetComponentsInChildren<MenuChildControl>();
+                if (children != null)
                 {
-                    for (int i = 0; i < child.Length; i++)
+                    for (int i = 0; i < children.Length; i++)
                     {
                         // Only entries placed directly under a "ChildMenu" object are submenu
                         // items; they are marked internal while that container is inactive.
-                        var onlyChild = child[i].transform.parent.name == "ChildMenu";
+                        var inChildMenu = children[i].transform.parent.name == "ChildMenu";
 
-                        if (onlyChild)
+                        if (inChildMenu)
                         {
-                            SetInternal(child[i].gameObject, !child[i].transform.parent.gameObject.activeSelf);
+                            SetInternal(children[i].gameObject, !children[i].transform.parent.gameObject.activeSelf);
                         }
-                        CheckChildControl(child[i].transform);
+                        CheckChildControl(children[i].transform);
                     }
                 }
             }
@@ -240,10 +238,10 @@ namespace MenuControl
                 {
                     // Needs a GraphicRaycaster on the parent Canvas; that call dereferences it
                     // without a check.
-                    var hasClikUI = IsPointerOverUIObject(this.gameObject.GetComponentInParent<Canvas>(), Input.mousePosition); //点击的是菜单UI
-                    if (hasClikUI)
+                    var hasClickedUI = IsPointerOverUIObject(this.gameObject.GetComponentInParent<Canvas>(), Input.mousePosition); //点击的是菜单UI
+                    if (hasClickedUI)
                     {
-                        HasMenuChild(_resultsLis);
+                        HasMenuChild(_raycastResults);
                     }
                     else
                     {
@@ -254,7 +252,7 @@ namespace MenuControl
             }
         }
 
-        private void CloseMenuchilid()
+        private void CloseMenuChild()
         {
             if (MenuChildList != null && MenuChildList.Count > 0)
             {
@@ -281,8 +279,7 @@ namespace MenuControl
             // Submenus close only when no hit lies in a MenuControl; UI behind the menu is hit too.
             for (int i = 0; i < list.Count; i++)
             {
-                var res = list[i];
-                var menuControl = res.gameObject.GetComponentInParent<MenuControl>();
+                var menuControl = list[i].gameObject.GetComponentInParent<MenuControl>();
                 if (menuControl != null)
                 {
                     return;
@@ -299,7 +296,7 @@ namespace MenuControl
             // The results are cached for HasMenuChild, and any hit counts as over UI, including UI
             // outside the menu.
             graphicRaycaster.Raycast(eventData, results);
-            _resultsLis = results;
+            _raycastResults = results;
             return results.Count > 0;
         }
 
@@ -309,8 +306,8 @@ namespace MenuControl
         /// 子菜单是否隐藏，
         /// </summary>
         /// <param name="objControl"></param>
-        /// <param name="iinternal"></param>
-        public void SetInternal(GameObject objControl, bool iinternal)
+        /// <param name="isInternal"></param>
+        public void SetInternal(GameObject objControl, bool isInternal)
         {
             if (objControl == null)
                 throw new ArgumentNullException("objControl");
@@ -328,10 +325,10 @@ namespace MenuControl
                 // arrow's flag is set explicitly alongside the button.
                 if (control.gameObject.name == "Button")
                 {
-                    var control1 = control.gameObject.transform.Find("ArrowImage").GetComponent<Common._3dpControl.Control>();
-                    control1.IsInternalControl = iinternal;
+                    var arrowControl = control.gameObject.transform.Find("ArrowImage").GetComponent<Common._3dpControl.Control>();
+                    arrowControl.IsInternalControl = isInternal;
                 }
-                control.IsInternalControl = iinternal;
+                control.IsInternalControl = isInternal;
             }
         }
     }
