@@ -26,7 +26,7 @@ namespace MenuControl
         /// Read from the same GameObject in OnAwake; ChildMenuType and AddChildMenu dereference it
         /// without a null check, so this control must sit on an object that has a MenuChild.
         /// </summary>
-        private MenuChild MenuChild;
+        private MenuChild _menuChild;
         private MenuControl _menuControl;
         public List<MenuChildControl> MenuChildList = new List<MenuChildControl>();
         public ButtonControl.ButtonControl Button;
@@ -36,7 +36,7 @@ namespace MenuControl
         protected override void OnAwake()
         {
             base.OnAwake();
-            MenuChild = this.transform.GetComponent<MenuChild>();
+            _menuChild = this.transform.GetComponent<MenuChild>();
             // Resolved once at wake; ShowOrHideChildForControl calls into it without a null check,
             // so the entry must live under a MenuControl.
             _menuControl = GetComponentInParent<MenuControl>();
@@ -54,10 +54,10 @@ namespace MenuControl
         [UIDefaultValue(2)]
         public ChildMenuType ChildMenuType
         {
-            get { return MenuChild.ChildType; }
+            get { return _menuChild.ChildType; }
             set
             {
-                MenuChild.ChildType = value;
+                _menuChild.ChildType = value;
             }
         }
 
@@ -66,7 +66,7 @@ namespace MenuControl
         /// </summary>
         public void ShowOrHideChildForControl()
         {
-            MenuChild?.ShowOrHideChildForControl();
+            _menuChild?.ShowOrHideChildForControl();
             // After toggling, internal flags are recomputed for the whole menu so hidden submenus
             // stop showing as editable controls.
             _menuControl.SetInternalControl();
@@ -74,8 +74,8 @@ namespace MenuControl
 
         public void OnChildMenuButtonClick()
         {
-            if (MenuChild == null) return;
-            MenuChild.OnClickButton();
+            if (_menuChild == null) return;
+            _menuChild.OnClickButton();
         }
         /// <summary>
         /// 运行模式下隐藏子菜单 
@@ -83,8 +83,8 @@ namespace MenuControl
         public void HideChild()
         {
 
-            if (MenuChild == null) return;
-            MenuChild.HideChildrenMenu();
+            if (_menuChild == null) return;
+            _menuChild.HideChildrenMenu();
         }
 
 
@@ -96,7 +96,7 @@ namespace MenuControl
             // A None entry cannot hold submenus, so the call does nothing instead of creating a
             // child.
             if (ChildMenuType == ChildMenuType.None) return;
-            var go = MenuChild.AddChildMenuForControl();
+            var go = _menuChild.AddChildMenuForControl();
 
             // The new object gets its control, button and images mounted before it is listed, so
             // the list only holds fully mounted entries.
@@ -112,7 +112,7 @@ namespace MenuControl
             // The list is trimmed only from the end, so it stays in step only if
             // MenuChild.RemoveChildMenu also drops the last submenu. On an empty list the
             // MenuChild call still runs and nothing is removed from the list.
-            MenuChild?.RemoveChildMenu();
+            _menuChild?.RemoveChildMenu();
             if (MenuChildList.Count == 0)
                 return;
 
