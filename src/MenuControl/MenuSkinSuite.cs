@@ -22,7 +22,7 @@ namespace MenuControl
         {
             // Assumes the target holds a MenuControl; only entries in its top-level list get a
             // child skin here.
-            var item = target.GetComponent<MenuControl>();
+            var menuControl = target.GetComponent<MenuControl>();
 
             RegisterAsSkin(target, new UnityImageSkinSuite() //绘制背景色 
             {
@@ -30,7 +30,7 @@ namespace MenuControl
                 AssetName = MenuSkinDefine.Normal
             });
 
-            foreach (var control in item.MenuChildList)
+            foreach (var control in menuControl.MenuChildList)
             {
                 // A fresh child suite carries the default skin define, not this suite's
                 // MenuSkinDefine.
